@@ -288,7 +288,7 @@ namespace TorveVan
         /// <summary>
         /// Throws for a null array or an index at or past the end. Otherwise returns the element.
         /// </summary>
-        public static T ThrowIfOutOfBounds<T>(int index, string message, T[] array, int elementIndex) where T : class
+        public static T ThrowIfOutOfBounds<T>(int index, string message, T[] array, int elementIndex = 0) where T : class
         {
             if (array == default || array.Length <= elementIndex)
             {
