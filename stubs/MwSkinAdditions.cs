@@ -54,13 +54,20 @@ namespace MwSkinAdditions
     public class BlinkBlendShapeAnimation(string rendererName, string blendShapeName, int layer, int priority, float fadeIn, float duration, float fadeOut)
         : BlendShapeAnimation(rendererName, blendShapeName, layer, priority, fadeIn, duration, fadeOut);
 
-    /// <summary>Faces that fill their layers while the condition holds. The last argument is
-    /// taken for the library's own use and does nothing here.</summary>
-    public class IdleAnimation(BlendShapeAnimation[] animations, Func<ExpressionController, bool> condition, bool continuous)
+    /// <summary>Faces that fill their layers while the condition holds.</summary>
+    public class IdleAnimation
     {
-        public BlendShapeAnimation[] animations { get; } = animations;
-        public Func<ExpressionController, bool> condition { get; } = condition;
-        public int priority { get; } = animations.Max(animation => animation.priority);
+        /// <summary>The last argument is for the library's own use and does nothing here.</summary>
+        public IdleAnimation(BlendShapeAnimation[] animations, Func<ExpressionController, bool> condition, bool continuous)
+        {
+            this.animations = animations;
+            this.condition = condition;
+            priority = animations.Max(animation => animation.priority);
+        }
+
+        public BlendShapeAnimation[] animations { get; }
+        public Func<ExpressionController, bool> condition { get; }
+        public int priority { get; }
     }
 
     public class EventSubOptions
