@@ -104,8 +104,8 @@ namespace MwSkinAdditions
     {
         private static readonly List<EventSub> eventSubs = new List<EventSub>();
         private static readonly Dictionary<GameObject, SkinDef> currentSkins = new Dictionary<GameObject, SkinDef>();
-        private static readonly Dictionary<GameObject, List<(Transform bone, Vector3 scale, Vector3 position)>> changedBones = new Dictionary<GameObject, List<(Transform, Vector3, Vector3)>>();
-        private static readonly Dictionary<GameObject, List<Transform>> secondBones = new Dictionary<GameObject, List<Transform>>();
+        /// <summary>Per body, the bones a sub changed, as they were, with the second bone each names.</summary>
+        private static readonly Dictionary<GameObject, List<(Transform bone, Vector3 scale, Vector3 position, Transform secondBone)>> changedBones = new Dictionary<GameObject, List<(Transform, Vector3, Vector3, Transform)>>();
 
         internal static void Add(EventSub eventSub)
         {
@@ -142,22 +142,19 @@ namespace MwSkinAdditions
             EventSub.DifferentSkinAppliedGlobal?.Invoke(body);
             if (changedBones.TryGetValue(body, out var bones)) bones.ForEach(bone => (bone.bone.localScale, bone.bone.localPosition) = (bone.scale, bone.position));
             changedBones.Remove(body);
-            secondBones.Remove(body);
             UnityEngine.Object.Destroy(body.GetComponent<VoiceController>());
             UnityEngine.Object.Destroy(body.GetComponent<ExpressionController>());
 
             EventSub eventSub = eventSubs.FirstOrDefault(sub => sub.skinDefs.Contains(skinDef));
             if (eventSub == null) return;
-            changedBones[body] = new List<(Transform, Vector3, Vector3)>();
-            secondBones[body] = new List<Transform>();
+            List<(Transform, Vector3, Vector3, Transform)> changed = changedBones[body] = new List<(Transform, Vector3, Vector3, Transform)>();
             foreach (BoneTransformation boneTransformation in eventSub.options.boneTransformations)
             {
                 Transform bone = model.transform.Find(boneTransformation.bonePath);
                 if (!bone) continue;
-                changedBones[body].Add((bone, bone.localScale, bone.localPosition));
+                changed.Add((bone, bone.localScale, bone.localPosition, boneTransformation.secondBonePath == null ? null : model.transform.Find(boneTransformation.secondBonePath)));
                 bone.localScale = boneTransformation.scale;
                 bone.localPosition += boneTransformation.positionShift;
-                if (boneTransformation.secondBonePath != null) secondBones[body].Add(model.transform.Find(boneTransformation.secondBonePath));
             }
 
             if (!characterBody)
