@@ -76,7 +76,7 @@ namespace Example
 
         private static void Report(string title, GameObject bodyOrDisplay, string chestLight)
         {
-            Transform model = (SkinEvents.GetModelFromEventBody(bodyOrDisplay) ?? bodyOrDisplay).transform;
+            Transform model = World.Model(bodyOrDisplay);
             Transform chest = model.Find(World.ChestPath);
             DynamicBone[] pieces = model.GetComponentsInChildren<DynamicBone>(true);
             Console.WriteLine($"{title}: {pieces.Length} pieces ({string.Join(", ", pieces.Select(piece => $"{piece.name} on {piece.transform.parent.name}"))})");

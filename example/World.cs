@@ -114,12 +114,11 @@ namespace Example
             return Object.Instantiate(MercBody);
         }
 
+        /// <summary>The model of a body, or the display itself.</summary>
+        public static Transform Model(GameObject bodyOrDisplay) => (SkinEvents.GetModelFromEventBody(bodyOrDisplay) ?? bodyOrDisplay).transform;
+
         /// <summary>Applies a skin, by its index in MercBody's skins, to a body or a display.</summary>
-        public static void ApplySkin(GameObject bodyOrDisplay, int skinIndex)
-        {
-            GameObject model = SkinEvents.GetModelFromEventBody(bodyOrDisplay) ?? bodyOrDisplay;
-            model.GetComponent<ModelSkinController>().ApplySkin(skinIndex);
-        }
+        public static void ApplySkin(GameObject bodyOrDisplay, int skinIndex) => Model(bodyOrDisplay).GetComponent<ModelSkinController>().ApplySkin(skinIndex);
 
         /// <summary>Finds the transform at the path below root, making what is missing.</summary>
         private static Transform Path(Transform root, string path)

@@ -1,6 +1,5 @@
 using BepInEx.Logging;
 using Example;
-using MwSkinAdditions;
 using RoR2;
 using System.Linq;
 using UnityEngine;
@@ -11,9 +10,7 @@ namespace TorveVan.Tests
     [Collection("Plugin")]
     public class PieceTests(PluginFixture fixture)
     {
-        private static Transform Model(GameObject bodyOrDisplay) => (SkinEvents.GetModelFromEventBody(bodyOrDisplay) ?? bodyOrDisplay).transform;
-
-        private static Transform[] MercMeshBones(GameObject bodyOrDisplay) => Model(bodyOrDisplay).Find("MercMesh").GetComponent<SkinnedMeshRenderer>().bones;
+        private static Transform[] MercMeshBones(GameObject bodyOrDisplay) => World.Model(bodyOrDisplay).Find("MercMesh").GetComponent<SkinnedMeshRenderer>().bones;
 
         [Fact]
         public void A_Driver_outfit_on_the_display_attaches_its_sixteen_pieces_with_their_settings()
@@ -23,7 +20,7 @@ namespace TorveVan.Tests
 
             World.ApplySkin(display, 1);
 
-            DynamicBone[] pieces = Model(display).GetComponentsInChildren<DynamicBone>(true);
+            DynamicBone[] pieces = World.Model(display).GetComponentsInChildren<DynamicBone>(true);
             Assert.Equal(16, pieces.Length);
             DynamicBone capeL = pieces.Single(piece => piece.name == "CapeL");
             Assert.Equal("chest", capeL.transform.parent.name);
@@ -49,15 +46,15 @@ namespace TorveVan.Tests
             World.ApplySkin(body, 3);
             World.ApplySkin(body, 5);
 
-            DynamicBone[] pieces = Model(body).GetComponentsInChildren<DynamicBone>(true);
+            DynamicBone[] pieces = World.Model(body).GetComponentsInChildren<DynamicBone>(true);
             Assert.Equal(15, pieces.Length);
             Assert.Equal(["ArmSleeveLeft", "HairBackLeft", "HairFrontMiddle", "RibbonBack", "SkirtRight"], new[] { 28, 35, 49, 101, 120 }.Select(number => MercMeshBones(body)[number].name));
-            Assert.Equal(3, Model(body).GetComponentsInChildren<DynamicBoneCollider>(true).Length);
+            Assert.Equal(3, World.Model(body).GetComponentsInChildren<DynamicBoneCollider>(true).Length);
 
             World.ApplySkin(body, 0);
 
-            Assert.Empty(Model(body).GetComponentsInChildren<DynamicBone>(true));
-            Assert.Empty(Model(body).GetComponentsInChildren<DynamicBoneCollider>(true));
+            Assert.Empty(World.Model(body).GetComponentsInChildren<DynamicBone>(true));
+            Assert.Empty(World.Model(body).GetComponentsInChildren<DynamicBoneCollider>(true));
             Assert.Equal(originalBones, MercMeshBones(body));
         }
 
@@ -65,13 +62,13 @@ namespace TorveVan.Tests
         public void A_piece_whose_bone_is_missing_is_skipped_with_a_warning_and_the_rest_attach()
         {
             GameObject body = World.SpawnBody();
-            Model(body).GetComponent<ModelSkinController>().skins = fixture.Skins;
-            Object.Destroy(Model(body).Find(World.ChestPath + "/head").gameObject);
+            World.Model(body).GetComponent<ModelSkinController>().skins = fixture.Skins;
+            Object.Destroy(World.Model(body).Find(World.ChestPath + "/head").gameObject);
             fixture.Logs.Clear();
 
             World.ApplySkin(body, 1);
 
-            Assert.Equal(8, Model(body).GetComponentsInChildren<DynamicBone>(true).Length);
+            Assert.Equal(8, World.Model(body).GetComponentsInChildren<DynamicBone>(true).Length);
             string[] warnings = fixture.Logs.Where(log => log.Level == LogLevel.Warning).Select(log => log.Data.ToString()).ToArray();
             Assert.Equal(8, warnings.Length);
             Assert.Contains("Skipped piece \"EarL.prefab\" of \"DranoniaDriver\": the model has no bone \"head\"", warnings);
