@@ -103,7 +103,6 @@ namespace MwSkinAdditions
     public static class SkinEvents
     {
         private static readonly List<EventSub> eventSubs = new List<EventSub>();
-        private static readonly Dictionary<GameObject, SkinDef> currentSkins = new Dictionary<GameObject, SkinDef>();
         /// <summary>Per body, the bones a sub changed, as they were, with the second bone each names.</summary>
         private static readonly Dictionary<GameObject, List<(Transform bone, Vector3 scale, Vector3 position, Transform secondBone)>> changedBones = new Dictionary<GameObject, List<(Transform, Vector3, Vector3, Transform)>>();
 
@@ -131,13 +130,13 @@ namespace MwSkinAdditions
 
         private static void ApplySkin(Action<ModelSkinController, int> orig, ModelSkinController self, int skinIndex)
         {
+            int previousIndex = self.currentSkinIndex;
             orig(self, skinIndex);
+            if (previousIndex == skinIndex) return;
             GameObject model = self.gameObject;
             CharacterBody characterBody = self.GetComponentInParent<CharacterBody>();
             GameObject body = characterBody ? characterBody.gameObject : model;
             SkinDef skinDef = self.skins[skinIndex];
-            if (currentSkins.TryGetValue(body, out SkinDef previous) && previous == skinDef) return;
-            currentSkins[body] = skinDef;
 
             EventSub.DifferentSkinAppliedGlobal?.Invoke(body);
             if (changedBones.TryGetValue(body, out var bones)) bones.ForEach(bone => (bone.bone.localScale, bone.bone.localPosition) = (bone.scale, bone.position));
@@ -175,7 +174,9 @@ namespace MwSkinAdditions
 
         private static void Raise(GameObject body, Action<EventSub> raise)
         {
-            if (!currentSkins.TryGetValue(body, out SkinDef skinDef)) return;
+            ModelSkinController controller = (GetModelFromEventBody(body) ?? body).GetComponent<ModelSkinController>();
+            if (!controller || controller.currentSkinIndex < 0) return;
+            SkinDef skinDef = controller.skins[controller.currentSkinIndex];
             foreach (EventSub eventSub in eventSubs.Where(sub => sub.skinDefs.Contains(skinDef)).ToArray()) raise(eventSub);
         }
 

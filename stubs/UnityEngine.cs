@@ -47,7 +47,7 @@ namespace UnityEngine
         {
             Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
             GameObject copy = Copy((GameObject)(Object)original, copies);
-            foreach (Component component in copies.Values.OfType<Component>())
+            foreach (Component component in copies.Values.OfType<Component>().Where(component => component is not Transform))
             {
                 for (Type type = component.GetType(); type != typeof(Object); type = type.BaseType)
                 {
