@@ -11,11 +11,9 @@ namespace TorveVan
         {
             /// <summary>
             /// Fills in the physics settings for every moving part of every skin in this plugin.
-            /// Each value is assigned through its modification type's name, so it is a static
-            /// member shared by every use of that type. Calling this again swaps in new objects
-            /// rather than editing the old ones. Each line builds its own lists and vectors, so no
-            /// two parts share a collider or exclusion list, and editing one line changes one part
-            /// of one skin only.
+            /// Calling this again swaps in new objects rather than editing the old ones. Each line
+            /// builds its own lists and vectors, so no two parts share a collider or exclusion
+            /// list, and editing one line changes one part of one skin only.
             /// </summary>
             private void InitializeDynamicBones()
             {

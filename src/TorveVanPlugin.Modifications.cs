@@ -18,7 +18,7 @@ namespace TorveVan
             /// </summary>
             private void InitializeModifications()
             {
-                //Ions 
+                //Driver
 
                 DranoniaDriverPouchModification = new Modification("Pouch.prefab", "pelvis", "MercBody", "JALLANOR_SKIN_NIADRIVER_NAME", 116, true, TorveVanPlugin.assetBundle);
                 // The three knives all hang from the left thigh bone and differ only in prefab
@@ -49,7 +49,7 @@ namespace TorveVan
                 //CandyStripe
 
                 DranoniaCandyStripePouchModification = new Modification("Pouch.prefab", "pelvis", "MercBody", "JALLANOR_SKIN_NIACANDYSTRIPE_NAME", 116, true, TorveVanPlugin.assetBundle);
-                // This group repeats the Ions lines piece for piece, with the same prefab names,
+                // This group repeats the Driver lines piece for piece, with the same prefab names,
                 // bones and numbers, and differs only in the skin token. Because the names and the
                 // bundle are the same, the same assets are requested for both outfits. A change to
                 // one piece's bone or number should be copied to the matching line in all three
