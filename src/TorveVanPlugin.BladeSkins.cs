@@ -122,7 +122,6 @@ namespace TorveVan
         {
             // cache the components in the GameObject that we will be modifying
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            Light[] lights = mdl.GetComponentsInChildren<Light>(true);
 
             // create a new skin
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();
@@ -290,7 +289,6 @@ namespace TorveVan
         {
             // cache the components in the GameObject that we will be modifying
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            Light[] lights = mdl.GetComponentsInChildren<Light>(true);
 
             // create a new skin
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();
@@ -436,7 +434,6 @@ namespace TorveVan
         {
             // cache the components in the GameObject that we will be modifying
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            Light[] lights = mdl.GetComponentsInChildren<Light>(true);
 
             // create a new skin
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();

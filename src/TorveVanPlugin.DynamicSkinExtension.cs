@@ -241,7 +241,6 @@ namespace TorveVan
         private static SkinDef CreateMercBodyDranoniaSincerePrimroseSkin(GameObject mdl, ModelSkinController skinController)
         {
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            mdl.GetComponentsInChildren<Light>(true);
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();
             SkinDefParams skinParams = ScriptableObject.CreateInstance<SkinDefParams>();
             skin.skinDefParams = skinParams;

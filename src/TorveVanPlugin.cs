@@ -190,8 +190,6 @@ namespace TorveVan
             // true includes inactive children, so renderers that are disabled on the prefab are
             // still found by name.
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            // Lights are fetched and discarded; no light replacements are made.
-            _ = mdl.GetComponentsInChildren<Light>(true);
 
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();
             // Renderers, meshes and the other replacement arrays are set on this params object,
@@ -376,7 +374,6 @@ namespace TorveVan
         private static SkinDef CreateMercBodyDranoniaBloodWitchSkin(GameObject mdl, ModelSkinController skinController)
         {
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            _ = mdl.GetComponentsInChildren<Light>(true);
 
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();
             SkinDefParams skinParams = ScriptableObject.CreateInstance<SkinDefParams>();
@@ -535,7 +532,6 @@ namespace TorveVan
         private static SkinDef CreateMercBodyDranoniaCandyStripeSkin(GameObject mdl, ModelSkinController skinController)
         {
             Renderer[] renderers = mdl.GetComponentsInChildren<Renderer>(true);
-            _ = mdl.GetComponentsInChildren<Light>(true);
 
             SkinDef skin = ScriptableObject.CreateInstance<SkinDef>();
             SkinDefParams skinParams = ScriptableObject.CreateInstance<SkinDefParams>();
