@@ -143,7 +143,7 @@ namespace TorveVan
             Helpers.TryCatchThrow("Unlockable Name", () => skin.unlockableDef = null);
             // The new skin's base is whatever sits at index 0 of the controller's skins. An empty
             // array makes this throw, which aborts the whole skin, so nothing is appended.
-            Helpers.TryCatchThrow("Base Skins", () => skin.baseSkins = new SkinDef[] { Helpers.ThrowIfOutOfBounds(0, $"Index 0 is out of bounds of skins array", skinController.skins) });
+            Helpers.TryCatchThrow("Base Skins", () => skin.baseSkins = new SkinDef[] { Helpers.ThrowIfOutOfBounds(0, "Index 0 is out of bounds of skins array", skinController.skins) });
             // Each array position matches the first argument to ThrowIfNull: 0 is the body
             // renderer MercMesh and 1 is the sword renderer MercSwordMesh. Each lookup takes the
             // first renderer with that exact name, including renderers on inactive children.
@@ -157,7 +157,7 @@ namespace TorveVan
                     defaultMaterial = assetBundle.LoadAsset<Material>("Assets/Skins/DranoniaMerc/DranoniaBlade/Skin/BladeDranoniaMat.mat"),
                     defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                     ignoreOverlays = false,
-                    renderer = Helpers.ThrowIfNull(0, $"There is no renderer with the name \"MercMesh\"", renderers.FirstOrDefault((Renderer r) => r.name == "MercMesh")),
+                    renderer = Helpers.ThrowIfNull(0, "There is no renderer with the name \"MercMesh\"", renderers.FirstOrDefault((Renderer r) => r.name == "MercMesh")),
                     hideOnDeath = false,
                     ignoresMaterialOverrides = false
                 },
@@ -303,7 +303,7 @@ namespace TorveVan
 
             Helpers.TryCatchThrow("Icon", () => skin.icon = assetBundle.LoadAsset<Sprite>("Assets\\SkinMods\\TorveVan\\Icons\\DranoniaDevotedMarigoldIcon.png"));
             Helpers.TryCatchThrow("Unlockable Name", () => skin.unlockableDef = null);
-            Helpers.TryCatchThrow("Base Skins", () => skin.baseSkins = new SkinDef[] { Helpers.ThrowIfOutOfBounds(0, $"Index 0 is out of bounds of skins array", skinController.skins) });
+            Helpers.TryCatchThrow("Base Skins", () => skin.baseSkins = new SkinDef[] { Helpers.ThrowIfOutOfBounds(0, "Index 0 is out of bounds of skins array", skinController.skins) });
             Helpers.TryCatchThrow("Renderer Infos", () => skinParams.rendererInfos = new CharacterModel.RendererInfo[]
             {
                 new CharacterModel.RendererInfo
@@ -311,7 +311,7 @@ namespace TorveVan
                     defaultMaterial = assetBundle.LoadAsset<Material>("Assets/Skins/DranoniaMerc/DranoniaBlade/Skin/BladeDranoniaMatDM.mat"),
                     defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                     ignoreOverlays = false,
-                    renderer = Helpers.ThrowIfNull(0, $"There is no renderer with the name \"MercMesh\"", renderers.FirstOrDefault((Renderer r) => r.name == "MercMesh")),
+                    renderer = Helpers.ThrowIfNull(0, "There is no renderer with the name \"MercMesh\"", renderers.FirstOrDefault((Renderer r) => r.name == "MercMesh")),
                     hideOnDeath = false,
                     ignoresMaterialOverrides = false
                 },
@@ -448,7 +448,7 @@ namespace TorveVan
 
             Helpers.TryCatchThrow("Icon", () => skin.icon = assetBundle.LoadAsset<Sprite>("Assets\\SkinMods\\TorveVan\\Icons\\DranoniaLoyalBellflowerIcon.png"));
             Helpers.TryCatchThrow("Unlockable Name", () => skin.unlockableDef = null);
-            Helpers.TryCatchThrow("Base Skins", () => skin.baseSkins = new SkinDef[] { Helpers.ThrowIfOutOfBounds(0, $"Index 0 is out of bounds of skins array", skinController.skins) });
+            Helpers.TryCatchThrow("Base Skins", () => skin.baseSkins = new SkinDef[] { Helpers.ThrowIfOutOfBounds(0, "Index 0 is out of bounds of skins array", skinController.skins) });
             Helpers.TryCatchThrow("Renderer Infos", () => skinParams.rendererInfos = new CharacterModel.RendererInfo[]
             {
                 new CharacterModel.RendererInfo
@@ -456,7 +456,7 @@ namespace TorveVan
                     defaultMaterial = assetBundle.LoadAsset<Material>("Assets/Skins/DranoniaMerc/DranoniaBlade/Skin/BladeDranoniaMatLB.mat"),
                     defaultShadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On,
                     ignoreOverlays = false,
-                    renderer = Helpers.ThrowIfNull(0, $"There is no renderer with the name \"MercMesh\"", renderers.FirstOrDefault((Renderer r) => r.name == "MercMesh")),
+                    renderer = Helpers.ThrowIfNull(0, "There is no renderer with the name \"MercMesh\"", renderers.FirstOrDefault((Renderer r) => r.name == "MercMesh")),
                     hideOnDeath = false,
                     ignoresMaterialOverrides = false
                 },

@@ -403,7 +403,7 @@ namespace TorveVan
                 {
                     InstanceLogger.LogWarning($"Failed to add \"{skinName}\" skin to \"{bodyName}\"");
                     InstanceLogger.LogWarning($"Field causing issue: {e.Message}, element: {ex.Index}");
-                    InstanceLogger.LogWarning($"{ex.Message}");
+                    InstanceLogger.LogWarning(ex.Message);
                     InstanceLogger.LogError(e.InnerException);
                 }
                 else
