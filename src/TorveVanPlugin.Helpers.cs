@@ -290,7 +290,7 @@ namespace TorveVan
         /// </summary>
         public static T ThrowIfOutOfBounds<T>(int index, string message, T[] array, int elementIndex = 0) where T : class
         {
-            if (array == default || array.Length <= elementIndex)
+            if (array == null || array.Length <= elementIndex)
             {
                 throw new ElementException(index, message);
             }
@@ -302,7 +302,7 @@ namespace TorveVan
         {
             // With a generic class constraint this is a reference comparison, not Unity's
             // overloaded null check, so a destroyed Unity object still passes.
-            if (value == default)
+            if (value == null)
             {
                 throw new ElementException(index, message);
             }
@@ -331,10 +331,9 @@ namespace TorveVan
     {
         public void Awake()
         {
-            string name = base.name;
             // Drops the last 7 characters, the length of "(Clone)". A name shorter than 7
             // characters throws here.
-            base.name = name[..^(7 + 0)];
+            base.name = base.name[..^7];
         }
     }
 
@@ -365,7 +364,7 @@ namespace TorveVan
         public void Awake()
         {
             Transform modelTransform = GetComponentInParent<ModelSkinController>().transform;
-            Transform after = modelTransform.transform.Find(afterPath);
+            Transform after = modelTransform.Find(afterPath);
             foreach (string rendererPath in rendererPaths)
             {
                 // Renderers missing at a path, or without a SkinnedMeshRenderer, are skipped.
@@ -376,7 +375,7 @@ namespace TorveVan
                 // IndexOf returns -1 when the anchor bone is absent. The +1 then gives 0, which is
                 // treated as "not found" and skips the renderer.
                 int afterIndex = Array.IndexOf(bones, after) + 1;
-                if (afterIndex == default) continue;
+                if (afterIndex == 0) continue;
 
                 // The mesh's weights refer to bones by index, so the new bones must land exactly
                 // where the mesh expects them. Example: 5 bones, anchor at 1, 2 new bones. The
