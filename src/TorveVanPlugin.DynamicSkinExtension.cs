@@ -374,8 +374,8 @@ namespace TorveVan
                     InstanceLogger.LogWarning($"Failed to add \"{skinName}\" skin to \"{bodyName}\" because it doesn't have \"ModelLocator\" component");
                     return;
                 }
-                GameObject? gameObject = modelLocator.modelTransform.gameObject;
-                ModelSkinController? skinController = gameObject ? gameObject.GetComponent<ModelSkinController>() : null;
+                GameObject? model = modelLocator.modelTransform.gameObject;
+                ModelSkinController? skinController = model ? model.GetComponent<ModelSkinController>() : null;
                 if (!skinController)
                 {
                     InstanceLogger.LogWarning($"Failed to add \"{skinName}\" skin to \"{bodyName}\" because it doesn't have \"ModelSkinController\" component");
@@ -383,7 +383,7 @@ namespace TorveVan
                 }
                 // The skin is fully built before the array is resized. A failure during creation
                 // therefore leaves the controller's skins untouched and lands in a catch below.
-                SkinDef skin = CreateMercBodyDranoniaSincerePrimroseSkin(gameObject, skinController);
+                SkinDef skin = CreateMercBodyDranoniaSincerePrimroseSkin(model, skinController);
                 // Appending at the end keeps the indices of the existing skins unchanged. The new
                 // skin takes the last index, and index 0 stays the base skin used by
                 // CreateMercBodyDranoniaSincerePrimroseSkin.

@@ -25,10 +25,10 @@ namespace TorveVan
     public partial class TorveVanPlugin : BaseUnityPlugin
     {
         public delegate void VoidDelegate();
-        public class SkinAddedArgs(SkinDef newSkinDef, GameObject newGameObject) : EventArgs
+        public class SkinAddedArgs(SkinDef newSkinDef, GameObject newBodyPrefab) : EventArgs
         {
             public SkinDef skinDef { get; } = newSkinDef;
-            public GameObject bodyPrefab { get; } = newGameObject;
+            public GameObject bodyPrefab { get; } = newBodyPrefab;
         }
         public partial class DynamicSkinExtension
         {
